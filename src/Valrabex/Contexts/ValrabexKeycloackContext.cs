@@ -2,7 +2,6 @@ using System.Collections.Concurrent;
 using Valrabex.Services;
 using Foxel;
 using Foxel.Keycloak;
-using Foxel.Keycloak.KeycloakStore;
 using Foxel.Keycloak.Resolvers;
 using Foxel.Tenants;
 using Microsoft.Extensions.DependencyInjection;

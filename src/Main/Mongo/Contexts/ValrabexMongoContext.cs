@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using Valrabex.LicenseCheck.Apis;
 using Valrabex.Services;
-using Foxel.Helpers;
 using Foxel.Mongo.Contexts;
 using Foxel.Mongo.Proxies;
 using Foxel.Tenants;
