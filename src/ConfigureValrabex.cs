@@ -32,7 +32,7 @@ internal static class ValrabexUtils
         builder.Services.AddGrpcClient<Tenant.TenantClient>(options => options.Address = new Uri(licenseUrl))
             .ConfigurePrimaryHttpMessageHandler(() => new HttpClientHandler());
 
-        KeycloakUtils.ConfigureValrabexKeycloak(StorageUtils.ConfigureValrabexStorage(MongoUtils.ConfigureValrabexMongo(builder)));
+        builder.ConfigureValrabexMongo().ConfigureValrabexStorage().ConfigureValrabexKeycloak();
         return builder;
     }
 }
