@@ -62,23 +62,23 @@ internal class ValrabexKeycloakContext : IKeycloakConfigResolver
     /// </exception>
     private async Task<KeycloakOption> ResolveOption(string tenant)
     {
-        _store.Options.TryGetValue(tenant, out var capture);
-        if (capture is not null && !capture.Expired)
-            return capture.Option;
+        _store.Options.TryGetValue(tenant, out var cached);
+        if (cached is not null && !cached.Expired)
+            return cached.Option;
 
         try
         {
-            var instance = await GetOptions(tenant);
-            _store.Options[tenant] = new ValrabexKeycloakVault.OptionEntry(instance,
+            var option = await GetOptions(tenant);
+            _store.Options[tenant] = new ValrabexKeycloakVault.OptionEntry(option,
                 DateTime.UtcNow.Add(ValrabexKeycloakVault.OptionLifetime));
-            return instance;
+            return option;
         }
-        catch (Exception ex) when (capture is not null)
+        catch (Exception ex) when (cached is not null)
         {
             // Refresh failed: keep the previously resolved option (and its old expiry) so the
             // next request retries instead of failing on a stale empty entry.
             logger.LogError(ex, "IAM option refresh failed for tenant {TenantCode}; keeping the previously resolved option", tenant);
-            return capture.Option;
+            return cached.Option;
         }
     }
 
@@ -93,13 +93,12 @@ internal class ValrabexKeycloakContext : IKeycloakConfigResolver
         if (response is null || response.Status == "F" || string.IsNullOrEmpty(response.Realm) ||
             string.IsNullOrEmpty(response.Client) || string.IsNullOrEmpty(response.Secret))
             throw new UncaughtException("IAM_OPTIONS_NOT_FOUND", "IAM options not found.");
-        var instance = new KeycloakOption
+        return new KeycloakOption
         {
             Realm = response.Realm,
             Client = response.Client,
             Secret = response.Secret
         };
-        return instance;
     }
 
 }
